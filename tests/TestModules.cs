@@ -10,8 +10,10 @@ namespace Manager.Tests
     class TestContext : IBusinessContext, IContextManager
     {
         public readonly List<string> Log = new List<string>();
-        public TestContext(string title) { Descriptor = new ContextDescriptor(title); }
+        public TestContext(string title) { Descriptor = new ContextDescriptor(title, ContextTypeEnum.Database); }
         public ContextDescriptor Descriptor { get; }
+        public ContextAccessManager Access => null;
+        public bool StartAsStoreAdmin => false;
         public void Clear() { Log.Add("context.Clear"); }
     }
 

@@ -11,6 +11,16 @@ namespace MELDADEX.APP.BO
         /// Describes the context: its title and kind.
         /// </summary>
         ContextDescriptor Descriptor { get; }
+
+        /// <summary>
+        /// What the signed-in user may do.
+        /// </summary>
+        ContextAccessManager Access { get; }
+
+        /// <summary>
+        /// Whether the sign-in found no cashier to start as, so the store must be set up first.
+        /// </summary>
+        bool StartAsStoreAdmin { get; }
     }
 
     /// <summary>

@@ -1,31 +1,20 @@
-using MELDADEX.APP.Core.Shared.Contracts;
+using MELDADEX.APP.Admin.Core;
 
 namespace MELDADEX.APP.Common
 {
     /// <summary>
-    /// Settings of the application.
+    /// Settings of the application, read from its settings file.
     /// </summary>
     public static class AppSettings
     {
         /// <summary>
         /// Settings of the database.
         /// </summary>
-        public static DatabaseSettings Database { get; } = new DatabaseSettings();
-    }
-
-    /// <summary>
-    /// Settings of the database.
-    /// </summary>
-    public class DatabaseSettings
-    {
-        /// <summary>
-        /// Connection string of the database.
-        /// </summary>
-        public string ConnectionString { get; set; }
+        public static rrConfigDatabase Database => ConfigurationManagement.Read().Database;
 
         /// <summary>
-        /// Where the data is served from.
+        /// Settings of the register.
         /// </summary>
-        public DatabaseType DatabaseType { get; set; }
+        public static rrConfigRegister Regiter => ConfigurationManagement.Read().Register;
     }
 }

@@ -9,6 +9,16 @@ namespace MELDADEX.APP.Common
     public static class ApplicationData
     {
         /// <summary>
+        /// Name of the application.
+        /// </summary>
+        public const string Name = "Store Manager";
+
+        /// <summary>
+        /// Version of the application.
+        /// </summary>
+        public static Version Version => typeof(ApplicationData).Assembly.GetName().Version;
+
+        /// <summary>
         /// Folder of the user's settings of the application, made when missing.
         /// </summary>
         public static string DataPath

@@ -40,6 +40,11 @@ namespace MELDADEX.APP.Common
         }
 
         /// <summary>
+        /// The keys of the values.
+        /// </summary>
+        public IEnumerable<string> Keys => values.Keys;
+
+        /// <summary>
         /// Writes the values back to the file.
         /// </summary>
         public void Update()

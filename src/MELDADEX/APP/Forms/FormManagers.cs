@@ -69,5 +69,67 @@ namespace MELDADEX.APP.Forms
     /// </summary>
     public interface IMDIController
     {
+        /// <summary>
+        /// Shows the status that a child window reports.
+        /// </summary>
+        void ChildStatusChanged(object sender, StatusChangeEventArgs e);
+    }
+
+    /// <summary>
+    /// A child window of the main window.
+    /// </summary>
+    public interface IMDIChild
+    {
+        /// <summary>
+        /// Runs when the child becomes the active one: it reports its status again.
+        /// </summary>
+        void ActivateChild();
+    }
+
+    /// <summary>
+    /// Which status texts a child reports.
+    /// </summary>
+    public enum StatusChangeReason
+    {
+        /// <summary>
+        /// No status: the texts are cleared.
+        /// </summary>
+        None,
+
+        /// <summary>
+        /// The main text only.
+        /// </summary>
+        Primary,
+
+        /// <summary>
+        /// The main text and two more.
+        /// </summary>
+        Secondary
+    }
+
+    /// <summary>
+    /// The status that a child window reports.
+    /// </summary>
+    public class StatusChangeEventArgs : System.EventArgs
+    {
+        /// <summary>
+        /// Which texts are reported.
+        /// </summary>
+        public StatusChangeReason Reason { get; set; }
+
+        /// <summary>
+        /// The main text.
+        /// </summary>
+        public string Text { get; set; }
+
+        /// <summary>
+        /// The second text.
+        /// </summary>
+        public string Text2 { get; set; }
+
+        /// <summary>
+        /// The third text.
+        /// </summary>
+        public string Text3 { get; set; }
     }
 }
