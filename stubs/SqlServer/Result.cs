@@ -2,6 +2,7 @@
 using Mono.Data.Sqlite;
 using System;
 using System.Collections.Generic;
+using System.Data.SqlTypes;
 using System.Globalization;
 using System.Linq;
 using System.Text;
@@ -125,7 +126,8 @@ namespace SqlServerStandIn
                     break;
                 case Kind.DateTime:
                     DateTime time = value is DateTime date ? date : DateTime.Parse(Convert.ToString(value, Invariant), Invariant);
-                    reply.Bytes(8).Int((time.Date - new DateTime(1900, 1, 1)).Days).Int((int)Math.Round(time.TimeOfDay.TotalMilliseconds * 0.3));
+                    var rounded = new SqlDateTime(time); // 1/300 s ticks; 23:59:59.999 rounds to the next day
+                    reply.Bytes(8).Int(rounded.DayTicks).Int(rounded.TimeTicks);
                     break;
                 case Kind.DateTimeOffset:
                     DateTimeOffset moment = value is DateTime local ? new DateTimeOffset(local) : DateTimeOffset.Parse(Convert.ToString(value, Invariant), Invariant);
