@@ -69,6 +69,7 @@ namespace MELDADEX.RMS.Store.Forms
             var folder = Item("100:SETUP", "Setup");
             folder.Type = rrAppItemType.Reset;
             folder.SubItems = new[] { Item("100:F101100030", "Departments"), Item("100:F101100031", "Categories") };
+            folder.SubItems[1].Enabled = false;
             var setup = new StandInApp(1002, "Store Setup", true, folder, Item("100:F101100032", "Tax"));
 
             return new ModuleAppBase[] { operations, setup, new StandInExtension(1001, Item("100:F101100003", "Purchase Orders")) };

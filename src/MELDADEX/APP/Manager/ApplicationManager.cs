@@ -390,7 +390,7 @@ namespace MELDADEX.APP.Manager
         /// </summary>
         /// <param name="key">Код документа запуска модуля</param>
         /// <param name="param">Дополнительные параметры документа</param>
-        public void Execute(string key, string param, object filters = null)
+        public void Execute(string key, string param = null, object filters = null)
         {
             if (String.IsNullOrEmpty(key))
                 return;

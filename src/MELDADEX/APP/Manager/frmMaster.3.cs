@@ -449,6 +449,10 @@ namespace MELDADEX.APP.Manager
         _tool.SharedProps.AppearancesSmall.Appearance.Image = _menuItem.Image;
 
         toolbarsManager.Tools.Add(_tool);
+        toolbarsManager.Ribbon.Tabs["HOME"].Groups["MODULES"].Tools.AddTool(_tool.Key);
+
+        if (_menuItem.SubItems != null)
+          AddPopupMenuItems((PopupMenuTool)_tool, _menuItem.SubItems);
       }
     }
 

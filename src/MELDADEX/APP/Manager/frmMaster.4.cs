@@ -78,7 +78,7 @@ namespace MELDADEX.APP.Manager
             {
                 var currentReportFile = reportFiles[i];
                 var reportFileNode = new Infragistics.Win.UltraWinTree.UltraTreeNode(currentReportFile, Path.GetFileNameWithoutExtension(currentReportFile));
-                reportFileNode.LeftImages.Add(Resources.reportFile.ToBitmap());
+                reportFileNode.LeftImages.Add(Properties.Resources.reportFile.ToBitmap());
 
                 if (parent == null)
                 {
@@ -122,7 +122,7 @@ namespace MELDADEX.APP.Manager
                     this.reportTree.Nodes.Add(parentNode);
                 }
 
-                parentNode.LeftImages.Add(Resources.folderImage);
+                parentNode.LeftImages.Add(Properties.Resources.folderImage);
                 this.AddReportNodes(currentFolderPath, parentNode);
             }
         }
@@ -338,7 +338,7 @@ namespace MELDADEX.APP.Manager
                 // images.
                 if (context.Parent == null && context.Nodes != null && context.Nodes.Count > 0)
                 {
-                    context.Override.NodeAppearance.Image = context.Expanded ? Resources.treeExpanded : Resources.treeCollapsed;
+                    context.Override.NodeAppearance.Image = context.Expanded ? Properties.Resources.treeExpanded : Properties.Resources.treeCollapsed;
                 }
             }
         }

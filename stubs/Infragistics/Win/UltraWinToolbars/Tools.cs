@@ -178,12 +178,6 @@ namespace Infragistics.Win.UltraWinToolbars
             }
         }
 
-        /// <summary>Adds tools in order.</summary>
-        public void AddRange(ToolBase[] tools)
-        {
-            Array.ForEach(tools, Add);
-        }
-
         /// <summary>Places the manager's tool with a key here.</summary>
         public ToolBase AddTool(string key)
         {

@@ -208,7 +208,8 @@ namespace Infragistics.Win.UltraWinToolbars
 
         internal void SetHeight(ToolStrip strip)
         {
-            Height = strip.Visible ? strip.GetPreferredSize(new Size(ClientSize.Width, 0)).Height : 0;
+            // Visible reads false until the form shows, so the strip's items tell whether it shows.
+            Height = strip.Items.Count > 0 ? strip.GetPreferredSize(new Size(ClientSize.Width, 0)).Height : 0;
         }
 
         private void Register()
