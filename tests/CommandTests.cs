@@ -2,6 +2,7 @@ using Infragistics.Win;
 using Infragistics.Win.UltraWinExplorerBar;
 using Infragistics.Win.UltraWinStatusBar;
 using Infragistics.Win.UltraWinTabbedMdi;
+using Infragistics.Win.UltraWinToolbars;
 using MELDADEX.APP.Admin.Core;
 using MELDADEX.APP.Common;
 using MELDADEX.APP.Core.Shared;
@@ -10,6 +11,7 @@ using MELDADEX.APP.Forms;
 using MELDADEX.APP.Manager;
 using MELDADEX.RMS.BO;
 using System;
+using System.ComponentModel;
 using System.Data;
 using System.Drawing;
 using System.Linq;
@@ -187,16 +189,37 @@ namespace Manager.Tests
 
                 window.Form.ChildStatusChanged(inactive, new StatusChangeEventArgs { Reason = StatusChangeReason.Primary, Text = "ignored" });
                 Assert.NotEqual("ignored", Ui.Run(() => panels[0].Text));
+                string[] own = Ui.Run(() => new[] { panels["NAME"].Text, panels["VER"].Text });
                 Ui.Run(() => window.Form.ChildStatusChanged(report, new StatusChangeEventArgs { Reason = StatusChangeReason.Secondary, Text = "1", Text2 = "2", Text3 = "3" }));
                 Assert.Equal(new[] { "1", "2", "3" }, Ui.Run(() => new[] { panels[0].Text, panels[1].Text, panels[2].Text }));
                 Ui.Run(() => window.Form.ChildStatusChanged(report, new StatusChangeEventArgs()));
                 Assert.True(Ui.Run(() => new[] { panels[0].Text, panels[1].Text, panels[2].Text }.All(string.IsNullOrEmpty)));
+                Assert.Equal(own, Ui.Run(() => new[] { panels["NAME"].Text, panels["VER"].Text }));
 
                 Ui.Run(() => inactive.Activate());
                 Assert.Equal("Store Operations: F1 (a)", Ui.Run(() => panels[0].Text));
                 Ui.Run(() => window.Form.ShowStatusPanel("note"));
                 Assert.Equal(("note", "note"), Ui.Run(() => (panels["FL"].Text, panels["FL"].ToolTipText)));
                 Assert.Equal((DefaultableBoolean.True, Color.AntiqueWhite), (styled.Settings.DisplayFormIcon, styled.Settings.TabAppearance.BackColor));
+            }
+        }
+
+        [Fact]
+        public void TheRibbonShowsTheGroupsOfTheActiveChildsRibbon()
+        {
+            using (var window = new Window())
+            {
+                RibbonGroup modules = window.Control<UltraToolbarsManager>("toolbarsManager").Ribbon.Tabs[0].Groups["MODULES"];
+                Assert.True(Ui.Run(() => modules.Visible));
+                Ui.Run(() =>
+                {
+                    var child = new Form { MdiParent = window.Form };
+                    var tab = new RibbonTab("HOME");
+                    new UltraToolbarsManager(new Container()) { DockWithinContainer = child }.Ribbon.Tabs.Add(tab);
+                    tab.Groups.Add(new RibbonGroup("MODULES") { Visible = false });
+                    child.Show();
+                });
+                Assert.False(Ui.Run(() => modules.Visible));
             }
         }
 

@@ -100,9 +100,11 @@ namespace MELDADEX.APP.Manager
             this.rightDockArea.DockedPosition = DockedPosition.Right;
             this.toolbarsManager.EndUpdate();
             //
-            // statusBar: panels 0 to 2 also carry the active child's status
+            // statusBar: panels 0 to 2 carry the active child's status, FL also the window's messages
             //
             this.statusBar.Panels.Add("FL").SizingMode = PanelSizingMode.Spring;
+            this.statusBar.Panels.Add("TEXT2");
+            this.statusBar.Panels.Add("TEXT3");
             this.statusBar.Panels.Add("NAME");
             this.statusBar.Panels.Add("VER");
             this.statusBar.Panels.Add("DB");

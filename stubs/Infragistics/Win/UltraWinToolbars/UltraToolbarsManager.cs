@@ -42,6 +42,7 @@ namespace Infragistics.Win.UltraWinToolbars
     /// </summary>
     public class UltraToolbarsManager : Component
     {
+        private static readonly List<UltraToolbarsManager> managers = new List<UltraToolbarsManager>();
         private readonly ToolStrip strip = new ToolStrip { Name = "Ribbon", GripStyle = ToolStripGripStyle.Hidden, Dock = DockStyle.Top, LayoutStyle = ToolStripLayoutStyle.Flow };
         private readonly List<SharedProps> shown = new List<SharedProps>();
         private ContainerControl container;
@@ -55,6 +56,11 @@ namespace Infragistics.Win.UltraWinToolbars
             container.Add(this);
             Tools = new ToolsCollection(() => this);
             Ribbon = new Ribbon(this);
+            lock (managers)
+            {
+                managers.Add(this);
+            }
+            Disposed += (sender, e) => { lock (managers) { managers.Remove(this); } };
 
             // The strip wraps its items into rows; the top dock area follows its height.
             strip.SizeChanged += (sender, e) => TopArea?.SetHeight(strip);
@@ -76,8 +82,18 @@ namespace Infragistics.Win.UltraWinToolbars
         /// <summary>Gets the ribbon.</summary>
         public Ribbon Ribbon { get; }
 
-        /// <summary>Gets the manager of the active MDI child: always null, as children have none here.</summary>
-        public UltraToolbarsManager ActiveMdiChildManager => null;
+        /// <summary>Gets the manager docked within the active MDI child of this manager's form, or null.</summary>
+        public UltraToolbarsManager ActiveMdiChildManager
+        {
+            get
+            {
+                Form child = (container as Form)?.ActiveMdiChild;
+                lock (managers)
+                {
+                    return child == null ? null : managers.Find(manager => manager.container == child);
+                }
+            }
+        }
 
         internal UltraToolbarsDockArea TopArea { get; set; }
 
