@@ -4,6 +4,7 @@ using MELDADEX.APP.Core;
 using MELDADEX.APP.Core.Shared;
 using MELDADEX.APP.DB;
 using MELDADEX.APP.Forms;
+using MELDADEX.APP.Manager;
 using MELDADEX.RMS.AddOn;
 using MELDADEX.RMS.BO;
 using System;
@@ -11,6 +12,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
 using Xunit;
 
 namespace Manager.Tests
@@ -99,6 +102,19 @@ namespace Manager.Tests
 
             Assert.True(Helper.ValidateRoleMember(database.ConnectionString));
             Assert.False(Helper.ValidateRoleMember(new SqlConnectionStringBuilder(database.ConnectionString) { UserID = "stranger" }.ConnectionString));
+
+            // The program's start ends there, and so does its message loop.
+            database.Run("DELETE FROM app_role_member");
+            var errors = new List<Exception>();
+            ThreadExceptionEventHandler record = (sender, e) => errors.Add(e.Exception);
+            Application.ThreadException += record;
+            var program = new Thread(() => Application.Run(new frmMaster())) { IsBackground = true };
+            program.SetApartmentState(ApartmentState.STA);
+            program.Start();
+            bool ended = program.Join(TimeSpan.FromSeconds(30));
+            Application.ThreadException -= record;
+            Assert.True(ended);
+            Assert.Empty(errors);
         }
 
         [Fact]

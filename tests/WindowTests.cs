@@ -150,6 +150,21 @@ namespace Manager.Tests
                 Assert.Equal(new[] { $"Store Operations: R_QRP_Sales (Sales$_#_${sales})",
                     $"Store Operations: R_QRP_Item Movement History Report (Item Movement History Report$_#_${System.IO.Path.Combine(reports, "Item Movement History Report.qrp")})",
                     $"Store Operations: R_QRP_Inventory Valuation (Inventory Valuation$_#_${reports}\\..\\Queries\\\\Inventory Valuation.qrp)" }, window.Opened);
+
+                // A report saved into Memorized while the window runs shows there once, added on the
+                // window's thread: not while that thread is busy.
+                string memorized = System.IO.Path.Combine(reports, "Memorized", "Top Sellers.qrp");
+                Ui.Run(() =>
+                {
+                    System.IO.File.WriteAllText(memorized, "ReportTitle = \"Top\"");
+                    System.IO.File.AppendAllText(memorized, "\n");
+                    System.Threading.Thread.Sleep(1500);
+                    Assert.Empty(tree.Nodes[0].Nodes);
+                });
+                for (int wait = 0; wait < 50 && Ui.Run(() => tree.Nodes[0].Nodes.Count) == 0; wait++)
+                    System.Threading.Thread.Sleep(100);
+                System.Threading.Thread.Sleep(1000);
+                Assert.Equal(new[] { memorized }, Ui.Run(() => tree.Nodes[0].Nodes.Select(node => node.Key).ToArray()));
             }
         }
 

@@ -67,6 +67,7 @@ namespace MELDADEX.APP.Manager
       if (!Helper.ValidateRoleMember(AppSettings.Database.ConnectionString))
       {
         Application.Exit();
+        return false;
       }
      
 

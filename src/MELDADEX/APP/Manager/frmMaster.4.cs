@@ -62,9 +62,11 @@ namespace MELDADEX.APP.Manager
             this.fileWatcher.NotifyFilter = NotifyFilters.FileName | NotifyFilters.DirectoryName | NotifyFilters.Attributes | NotifyFilters.Size | NotifyFilters.LastWrite | NotifyFilters.LastAccess | NotifyFilters.CreationTime | NotifyFilters.Security;
             this.fileWatcher.Filter = "*.qrp";
             this.fileWatcher.EnableRaisingEvents = true;
-            // Both change and creation of a file pass that file's path on to AddReportNodes.
-            this.fileWatcher.Changed += (s, e) => this.AddReportNodes(e.FullPath, null);
-            this.fileWatcher.Created += (s, e) => this.AddReportNodes(e.FullPath, null);
+            // Both change and creation of a file fill the Memorized node again, on the window's thread.
+            this.fileWatcher.SynchronizingObject = this;
+            FileSystemEventHandler refill = (s, e) => { var memorized = this.reportTree.Nodes[memorizedDirPath]; memorized.Nodes.Clear(); this.AddReportNodes(memorizedDirPath, memorized); };
+            this.fileWatcher.Changed += refill;
+            this.fileWatcher.Created += refill;
         }
 
         // Method to Add the sub folders to the main folder tree node under the Explorer Bar tree
