@@ -16,6 +16,7 @@ namespace Manager.Tests
         static void Pick(UltraTree tree, UltraTreeNode node)
         {
             TreeNode view = Ui.Run(() => All(((TreeView)tree).Nodes).First(n => n.Tag == node));
+            Ui.Run(() => ((TreeView)tree).SelectedNode = view);
             Ui.Call(tree, "OnAfterSelect", new TreeViewEventArgs(view, TreeViewAction.ByMouse));
         }
 

@@ -351,7 +351,7 @@ namespace MELDADEX.APP.Manager
 
     private void OnPopReportSelected(object sender, SelectEventArgs e)
     {
-      UltraTreeNode _node = (UltraTreeNode)e.NewSelections.GetItem(0);
+      UltraTreeNode _node = e.NewSelections.Count > 0 ? (UltraTreeNode)e.NewSelections.GetItem(0) : null;
 
       if (_node == null)
         return;

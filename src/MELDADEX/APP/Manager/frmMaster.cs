@@ -336,15 +336,16 @@ namespace MELDADEX.APP.Manager
         private void OnReportSelected(object sender, Infragistics.Win.UltraWinTree.SelectEventArgs e)
         {
             string FormKey;
-            // Only the first newly selected node is used. A null or disabled node opens nothing.
-            Infragistics.Win.UltraWinTree.UltraTreeNode treeNode = (Infragistics.Win.UltraWinTree.UltraTreeNode)e.NewSelections[0];
+            // Only the first newly selected node is used. No node (the selection was cleared), or a
+            // disabled node, opens nothing.
+            Infragistics.Win.UltraWinTree.UltraTreeNode treeNode = e.NewSelections.Count > 0 ? (Infragistics.Win.UltraWinTree.UltraTreeNode)e.NewSelections[0] : null;
             if (treeNode == null)
                 return;
             else if (!treeNode.Enabled)
                 return;
-            // Standard reports are keyed by the active node's key under module 100, e.g. node
+            // Standard reports are keyed by the selected node's key under module 100, e.g. node
             // "IPL" opens "100:R_Std_IPL".
-            FormKey = string.Format("{0}:R_Std_{1}", 100, reportsTree.ActiveNode.Key);//'100' for the Module ID
+            FormKey = string.Format("{0}:R_Std_{1}", 100, treeNode.Key);//'100' for the Module ID
             applicationManager.Execute(FormKey, null);
             // Clearing the selection lets the same node be picked again. AfterSelect reacts to a
             // change of selection, so a node left selected would not open its report a second
@@ -355,9 +356,9 @@ namespace MELDADEX.APP.Manager
 
         private void OnAccountSelected(object sender, Infragistics.Win.UltraWinTree.SelectEventArgs e)
         {
-            Infragistics.Win.UltraWinTree.UltraTreeNode objRepNode = (Infragistics.Win.UltraWinTree.UltraTreeNode)e.NewSelections[0];
+            Infragistics.Win.UltraWinTree.UltraTreeNode objRepNode = e.NewSelections.Count > 0 ? (Infragistics.Win.UltraWinTree.UltraTreeNode)e.NewSelections[0] : null;
 
-            // A null or disabled account node opens nothing.
+            // No node (the selection was cleared), or a disabled account node, opens nothing.
             if (objRepNode == null)
                 return;
             else if (!objRepNode.Enabled)

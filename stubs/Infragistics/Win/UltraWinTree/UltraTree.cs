@@ -72,7 +72,8 @@ namespace Infragistics.Win.UltraWinTree
 
     /// <summary>
     /// A tree over TreeView that keeps its own nodes and shows only the visible ones. A node
-    /// picked with the mouse or the keys raises <see cref="AfterSelect"/>.
+    /// picked with the mouse or the keys raises <see cref="AfterSelect"/>, and so does clearing
+    /// a node's selection, with no nodes.
     /// </summary>
     public class UltraTree : TreeView
     {
@@ -91,7 +92,7 @@ namespace Infragistics.Win.UltraWinTree
             HideSelection = false;
         }
 
-        /// <summary>Raised after a node is picked with the mouse or the keys.</summary>
+        /// <summary>Raised after a node is picked with the mouse or the keys, or its selection is cleared.</summary>
         public new event AfterNodeSelectEventHandler AfterSelect;
 
         /// <summary>Gets the root nodes.</summary>
@@ -137,6 +138,11 @@ namespace Infragistics.Win.UltraWinTree
                 resetting = true;
                 SelectedNode = null;
                 resetting = false;
+                if (node != null)
+                {
+                    // Clearing a node's selection changes the selection, which leaves none.
+                    AfterSelect?.Invoke(this, new SelectEventArgs(new SelectedNodesCollection()));
+                }
             }
         }
 

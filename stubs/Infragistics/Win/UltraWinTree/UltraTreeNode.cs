@@ -101,7 +101,7 @@ namespace Infragistics.Win.UltraWinTree
 
         internal UltraTree Tree => Owner?.Tree;
 
-        /// <summary>Clears the selection of this node, so picking it again raises AfterSelect.</summary>
+        /// <summary>Clears the selection of this node, which raises AfterSelect with no nodes, so picking it again raises AfterSelect.</summary>
         public void ResetSelected()
         {
             Tree?.Unselect(this);
