@@ -224,7 +224,7 @@ namespace Manager.Tests
         }
 
         [Fact]
-        public void SiteControllerModeAsksTheControllerAndSkipsTheImportQuery()
+        public void SiteControllerModeAsksTheControllerAndSqlModeImportsWaitingCustomers()
         {
             var listener = new HttpListener();
             int port = new Random().Next(20000, 30000);
@@ -243,6 +243,13 @@ namespace Manager.Tests
 
             using (var window = new Window(prepare: noImportTable, answers: "OK"))
                 Assert.Contains("import_customer", window.Started[0]);
+
+            using (var window = new Window(prepare: database => database.Run("INSERT INTO import_customer (account_number, last_name) VALUES ('A1', 'Smith')")))
+            {
+                Assert.Equal(new[] { "Accounts Receivable: W101113050 ()" }, window.Opened);
+                Assert.Equal("Smith", window.Database.Run("SELECT last_name FROM customer WHERE account_number = 'A1'"));
+                Assert.Equal(0L, window.Database.Run("SELECT COUNT(*) FROM import_customer"));
+            }
         }
 
         static string ResAppTextOf(string key) => MELDADEX.APP.Resources.ResAppText.Text(key);

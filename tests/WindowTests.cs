@@ -34,6 +34,7 @@ namespace Manager.Tests
                 Assert.Equal(new[] { 100, 110 }, window.Manager.Modules.Keys);
                 Assert.EndsWith("Unregistered", Ui.Run(() => window.Form.Text));
                 Assert.False(window.Control<UltraExplorerBar>("explorerBar").Enabled);
+                Assert.False(System.Net.ServicePointManager.SecurityProtocol.HasFlag(System.Net.SecurityProtocolType.Ssl3));
 
                 var panels = window.Control<UltraStatusBar>("statusBar").Panels;
                 Assert.Equal(new[] { "Clerk", "V: " + MELDADEX.APP.Common.ApplicationData.Version, $"DB: ({new System.Data.SqlClient.SqlConnectionStringBuilder(window.Database.ConnectionString).DataSource})Store", "1" },

@@ -62,7 +62,7 @@ namespace MELDADEX.APP.Manager
                     blnIsServiceConnected = RestServiceHelper.CheckServerHealth();
                 }
 
-                if ((AppSettings.Database.DatabaseType != DatabaseType.SiteController && !HasCustomersToImport()) & blnIsServiceConnected)
+                if ((AppSettings.Database.DatabaseType != DatabaseType.SiteController && HasCustomersToImport()) & !blnIsServiceConnected)
                 {
                     if (mc.Context.Access.Probe(ManagerRights.Setup.Customer.AccountReceivable.IMPORT_RMS_CUSTOMER_WIZARD))
                     {
@@ -168,6 +168,7 @@ namespace MELDADEX.APP.Manager
 				width = Convert.ToInt32(settings["ExplorerBarWidth"]);
 
                 explorerBar.Width = width;
+                explorerBarSplitter.Collapsed = collapsed;
 			}
 			catch
 			{

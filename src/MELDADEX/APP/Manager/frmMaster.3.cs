@@ -41,7 +41,7 @@ namespace MELDADEX.APP.Manager
         {
           return sslPolicyErrors == SslPolicyErrors.None;
         };
-      ServicePointManager.SecurityProtocol = SecurityProtocolType.Ssl3 | SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
+      ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
       ServicePointManager.Expect100Continue = true;
 
       rrappApplication _application = ApplicationBuilder.Build();
