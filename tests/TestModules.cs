@@ -72,4 +72,23 @@ namespace Manager.Tests
     }
 
     class TestLookup : ILookupable { }
+
+    /// <summary>A module loaded from the settings whose main interface joins a group that no module made.</summary>
+    public class StrayModuleBuilder : IModuleBuilder
+    {
+        public ModuleDescriptor Descriptor { get; } = new ModuleDescriptor(120, 120, "Stray");
+        public ModuleContextBase GetModule(IModuleManager manager, IBusinessContext context) => new Stray(manager, context, Descriptor);
+
+        class Stray : MELDADEX.RMS.StandIn.StandInModule
+        {
+            public Stray(IModuleManager manager, IBusinessContext context, ModuleDescriptor descriptor) : base(manager, context, descriptor) { }
+            public override ModuleAppBase[] GetApplications() => new ModuleAppBase[] { new Joining() };
+        }
+
+        class Joining : MELDADEX.RMS.StandIn.StandInApp
+        {
+            public Joining() : base(3001, "Stray", false, new rrAppMenuItem { Key = "120:F1", Title = "Stray" }) { }
+            public override int? AddToExisting => 9999;
+        }
+    }
 }

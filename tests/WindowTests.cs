@@ -23,6 +23,9 @@ namespace Manager.Tests
         static System.Collections.Generic.IEnumerable<TreeNode> All(TreeNodeCollection nodes) =>
             nodes.Cast<TreeNode>().SelectMany(node => new[] { node }.Concat(All(node.Nodes)));
 
+        static System.Collections.Generic.IEnumerable<UltraTreeNode> Every(TreeNodesCollection nodes) =>
+            nodes.SelectMany(node => new[] { node }.Concat(Every(node.Nodes)));
+
         [Fact]
         public void StartsWithItsModulesBehindTheLicenceCheck()
         {
@@ -53,9 +56,13 @@ namespace Manager.Tests
             [Fact]
         public void ExplorerItemsAndHotTrackedNodesReachTheirModule()
         {
-            using (var window = new Window())
+            using (var window = new Window(prepare: database => database.Run("INSERT INTO app_module (number, enabled) VALUES (120, 1)"),
+                configure: settings => settings.Application.Modules.Add(new rrappModule { Number = 120, Title = "Stray", Type = typeof(StrayModuleBuilder).AssemblyQualifiedName, Enabled = true })))
             {
                 var bar = window.Control<UltraExplorerBar>("explorerBar");
+                // An interface that joins a group no module made is left out, not put in another group.
+                Assert.Contains(120, window.Manager.Modules.Keys);
+                Assert.DoesNotContain("120:F1", bar.Groups.SelectMany(group => group.Items.Select(item => item.Key)));
                 Ui.Call(bar, "OnItemClick", bar.Groups["1001"].Items["100:F101100002"]);
                 Ui.Run(() => bar.SelectedGroup = bar.Groups["1002"]);
                 var tree = (UltraTree)bar.Groups["1002"].Container.Controls[0];
@@ -181,8 +188,13 @@ namespace Manager.Tests
                 Assert.Equal(new[] { "Suppliers" }, store.Items.Where(item => item.Visible).Select(item => item.Text));
                 Assert.Equal(new[] { "1001" }, bar.Groups.Where(group => group.Visible).Select(group => group.Key));
 
+                // Every node of a module's tree is filtered, and clearing the search shows them all again.
+                var tree = (UltraTree)bar.Groups["1002"].Container.Controls[0];
+                Ui.Run(() => window.Control<Control>("infoEditor").Text = "Depart");
+                Assert.Equal(new[] { "100:SETUP", "100:F101100030" }, Every(tree.Nodes).Where(node => node.Visible).Select(node => node.Key));
+
                 Ui.Run(() => window.Control<Control>("infoEditor").Text = "");
-                Assert.True(store.Items.All(item => item.Visible) && bar.Groups.All(group => group.Visible));
+                Assert.True(store.Items.All(item => item.Visible) && bar.Groups.All(group => group.Visible) && Every(tree.Nodes).All(node => node.Visible));
             }
         }
     }

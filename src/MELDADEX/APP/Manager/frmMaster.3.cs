@@ -238,6 +238,8 @@ namespace MELDADEX.APP.Manager
 
             _treeLevel = _application.HasTreeLevel;
           }
+          else
+            continue;
 
           if (!_treeLevel)
           {

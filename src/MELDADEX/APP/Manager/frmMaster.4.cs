@@ -185,9 +185,8 @@ namespace MELDADEX.APP.Manager
 
                         if (tree != null)
                         {
-                            // Only the children of the first root node are filtered, so the tree
-                            // must have at least one root node here.
-                            count += this.FilterNodes(tree.Nodes[0], filter);
+                            // Every node of the tree is filtered, from its root nodes down.
+                            count += this.FilterNodes(tree.Nodes, filter);
                         }
                         else
                         {
@@ -253,18 +252,19 @@ namespace MELDADEX.APP.Manager
         }
 
         // Method to Update the filter when user selects/enter search term in the search text box
-        private int FilterNodes(Infragistics.Win.UltraWinTree.UltraTreeNode node, string filter)
+        private int FilterNodes(Infragistics.Win.UltraWinTree.TreeNodesCollection nodes, string filter)
         {
             var count = 0;
 
-            foreach (Infragistics.Win.UltraWinTree.UltraTreeNode child in node.Nodes)
+            foreach (Infragistics.Win.UltraWinTree.UltraTreeNode child in nodes)
             {
-                // An empty filter shows and counts the direct children without descending into
-                // them.
+                // An empty filter shows every node below as well, and counts only these nodes.
                 if (string.IsNullOrEmpty(filter))
                 {
                     child.Visible = true;
                     ++count;
+                    if (child.Nodes != null)
+                        this.FilterNodes(child.Nodes, filter);
 
                     continue;
                 }
@@ -273,7 +273,7 @@ namespace MELDADEX.APP.Manager
                 // is never tested.
                 if (child.Nodes != null && child.Nodes.Count > 0)
                 {
-                    var childCount = this.FilterNodes(child, filter);
+                    var childCount = this.FilterNodes(child.Nodes, filter);
 
                     child.Visible = childCount > 0;
                     count += childCount;
