@@ -17,7 +17,7 @@ namespace MELDADEX.APP.Manager
 
         /// <summary>
         /// Creates the window's controls: only those the code looks up or binds, with the keys it
-        /// uses. The fields are declared in frmMaster.cs and Dispose is in frmMaster.4.cs.
+        /// uses. The fields are declared in frmMaster.cs and Dispose is in frmMaster.Reports.cs.
         /// </summary>
         private void InitializeComponent()
         {
