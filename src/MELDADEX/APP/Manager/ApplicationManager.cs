@@ -373,11 +373,11 @@ namespace MELDADEX.APP.Manager
                 domain.Clear();
         }
 
-        bool IsSpecialModule(string period)
+        bool IsRedirectedCommand(string command)
         {
             int d;
-            // A non-numeric value is never special.
-            if (!int.TryParse(period, out d))
+            // A non-numeric value is never redirected.
+            if (!int.TryParse(command, out d))
                 return false;
 
             var toCheck = new List<int>() { 101113090, 101100004, 101113008, 101113006, 101113001, 101113002, 101113003,
@@ -396,23 +396,23 @@ namespace MELDADEX.APP.Manager
                 return;
 
             //Разбиваем номер модуля и формы
-            string[] move = key.Split(':');
+            string[] parts = key.Split(':');
             // The key is "module:form", for example "5:F101113001". Text after a second colon is
             // ignored.
-            if (move == null || move.Length < 2)
+            if (parts == null || parts.Length < 2)
                 return;
 
             int number;
-            if (!int.TryParse(move[0], out number))
+            if (!int.TryParse(parts[0], out number))
                 return;
 
             // This form always goes to module 100, whatever number the key gives.
-            if (move[1] == "F101119011")
+            if (parts[1] == "F101119011")
                 number = 100;
 
             // Runs after the check above, so it wins. The leading letter is dropped: "F101113001"
             // gives "101113001", which is in the list, so module 110 runs it.
-            if(IsSpecialModule(move[1].Substring(1)))
+            if(IsRedirectedCommand(parts[1].Substring(1)))
                 number = 110;
 
             IModuleContext module = this[number];
@@ -422,7 +422,7 @@ namespace MELDADEX.APP.Manager
                 return;
 
             //Запускаем контекст модуля на выполнение
-            module.Execute(move[1], param, filters);
+            module.Execute(parts[1], param, filters);
         }
 
         #endregion
