@@ -62,7 +62,7 @@ namespace MELDADEX.APP.Common
         /// <summary>
         /// The named layout values kept under a window's key.
         /// </summary>
-        public static Dictionary<string, string> GetLaytoutSettings(Form form, SettingsFile settings, string key)
+        public static Dictionary<string, string> GetLayoutSettings(Form form, SettingsFile settings, string key)
         {
             string prefix = key + Layout;
             return settings.Keys.Where(name => name.StartsWith(prefix)).ToDictionary(name => name.Substring(prefix.Length), name => settings[name]);

@@ -160,7 +160,7 @@ namespace MELDADEX.APP.Manager
 			try
 			{
 				FormIniFile.RestoreLocationSize(this, base.Settings, MakeFormKey(3000));
-				var settings = FormIniFile.GetLaytoutSettings(this, base.Settings, MakeFormKey(3000));
+				var settings = FormIniFile.GetLayoutSettings(this, base.Settings, MakeFormKey(3000));
 
 				// The collapsed flag is parsed first, so a missing or malformed value for either
 				// key leaves the explorer bar at its designer width. The catch swallows the error.
@@ -230,7 +230,7 @@ namespace MELDADEX.APP.Manager
 						break;
 
 					case "HelpAbout":
-						ApplicationHelper.HelpAbout(activeMenuName, databaseName, AppResource.APPLICATION_TITLE);
+						ApplicationHelper.HelpAbout(serverName, databaseName, AppResource.APPLICATION_TITLE);
 						break;
 
 					case "HelpModule":
@@ -445,7 +445,7 @@ namespace MELDADEX.APP.Manager
 						// (SRV01)Store".
 						statusBar.Panels["DB"].Text = $"DB: ({connectionBuilder.DataSource}){connectionBuilder.InitialCatalog}";
 
-						activeMenuName = connectionBuilder.DataSource;
+						serverName = connectionBuilder.DataSource;
 						databaseName = connectionBuilder.InitialCatalog;
 
 						statusBar.Panels["REG"].Text = Convert.ToString(registerNumber);
@@ -490,7 +490,7 @@ namespace MELDADEX.APP.Manager
 
 		private void SyncTimeCard()
 		{
-            var _sqlAccessManager = ((DesktopContext)applicationManager.Context).Access as ContextAccessManagerRms;
+            var cashierAccess = ((DesktopContext)applicationManager.Context).Access as ContextAccessManagerRms;
             int migId = 0;
             DataSet ds = null;
 
@@ -500,7 +500,7 @@ namespace MELDADEX.APP.Manager
                 // UpdateTimeCard returns the id that is used to read the row back. Only the first
                 // row is raised. A null in any int, bool or DateTimeOffset column throws from
                 // Field<T>.
-                migId = commandApplication.UpdateTimeCard(conn, _sqlAccessManager.UserID);
+                migId = commandApplication.UpdateTimeCard(conn, cashierAccess.UserID);
                 ds = commandApplication.SelectFromTimeCard(conn, migId);
 
                 if (ds.Tables[0].Rows.Count > 0)

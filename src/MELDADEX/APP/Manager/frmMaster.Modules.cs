@@ -214,22 +214,22 @@ namespace MELDADEX.APP.Manager
           if (!_application.Enabled)
             continue;
 
-          int? _properties = _application.AddToExisting;
+          int? _addToExisting = _application.AddToExisting;
 
-          if (_properties.HasValue)
+          if (_addToExisting.HasValue)
           {
-            _properties = _application.AddToExisting;
+            _addToExisting = _application.AddToExisting;
           }
 
-          if (_properties.HasValue && explorerBar.Groups.Exists(_properties.Value.ToString()))
+          if (_addToExisting.HasValue && explorerBar.Groups.Exists(_addToExisting.Value.ToString()))
           {
-            _group = explorerBar.Groups[_properties.Value.ToString()];
+            _group = explorerBar.Groups[_addToExisting.Value.ToString()];
 
             _group.Settings.AppearancesSmall.Appearance.Image = _application.GroupImage;
 
             _treeLevel = _group.Settings.Style == GroupStyle.ControlContainer;
           }
-          else if (!_properties.HasValue)
+          else if (!_addToExisting.HasValue)
           {
             _group = explorerBar.Groups.Add(_application.Number.ToString());
 
@@ -285,9 +285,9 @@ namespace MELDADEX.APP.Manager
           {
             UltraTree _tree;
 
-            _properties = _application.AddToExisting;
+            _addToExisting = _application.AddToExisting;
 
-            if (!_properties.HasValue)
+            if (!_addToExisting.HasValue)
             {
               _group.Settings.Style = GroupStyle.ControlContainer;
 
@@ -326,13 +326,13 @@ namespace MELDADEX.APP.Manager
 
             if (_tree.Nodes.Count > 0)
             {
-              var _cControl = new UltraExplorerBarContainerControl();
+              var _container = new UltraExplorerBarContainerControl();
 
-              _cControl.Controls.Add(_tree);
+              _container.Controls.Add(_tree);
 
-              explorerBar.Controls.Add(_cControl);
+              explorerBar.Controls.Add(_container);
 
-              _group.Container = _cControl;
+              _group.Container = _container;
             }
             else
             {
@@ -536,9 +536,9 @@ namespace MELDADEX.APP.Manager
       toolbarsManager.EndUpdate();
     }
 
-    private void ApplyCollapsedNodeImages(UltraTree pNodes)
+    private void ApplyCollapsedNodeImages(UltraTree pTree)
     {
-      foreach (UltraTreeNode _node in pNodes.Nodes)
+      foreach (UltraTreeNode _node in pTree.Nodes)
       {
         if (_node.Nodes == null)
           continue;

@@ -317,8 +317,8 @@ namespace MELDADEX.APP.Manager
             var tree = sender as Infragistics.Win.UltraWinTree.UltraTree;
             var el = tree.UIElement?.ElementFromPoint(e.Location);
             bool isExpandClicked = false;
-            Infragistics.Win.UltraWinTree.UltraTreeNode context = el?.GetContext(typeof(Infragistics.Win.UltraWinTree.UltraTreeNode)) as Infragistics.Win.UltraWinTree.UltraTreeNode;
-            if (context != null)
+            Infragistics.Win.UltraWinTree.UltraTreeNode node = el?.GetContext(typeof(Infragistics.Win.UltraWinTree.UltraTreeNode)) as Infragistics.Win.UltraWinTree.UltraTreeNode;
+            if (node != null)
             {
                 while (el != null)
                 {
@@ -334,13 +334,13 @@ namespace MELDADEX.APP.Manager
                 if (!isExpandClicked)
                 {
                     // A click anywhere else on a node expands or collapses it.
-                    context.Expanded = !context.Expanded;
+                    node.Expanded = !node.Expanded;
                 }
                 // Only root nodes that have children swap between the expanded and collapsed
                 // images.
-                if (context.Parent == null && context.Nodes != null && context.Nodes.Count > 0)
+                if (node.Parent == null && node.Nodes != null && node.Nodes.Count > 0)
                 {
-                    context.Override.NodeAppearance.Image = context.Expanded ? Properties.Resources.treeExpanded : Properties.Resources.treeCollapsed;
+                    node.Override.NodeAppearance.Image = node.Expanded ? Properties.Resources.treeExpanded : Properties.Resources.treeCollapsed;
                 }
             }
         }

@@ -55,9 +55,9 @@ namespace MELDADEX.APP.Manager
         /// </summary>
         private ApplicationMenuBuilder menuBuilder;
         /// <summary>
-        /// variable holds value of the active menu name
+        /// variable holds value of the database server name
         /// </summary>
-        private string activeMenuName;
+        private string serverName;
         /// <summary>
         /// variable holds value of the database name
         /// </summary>
