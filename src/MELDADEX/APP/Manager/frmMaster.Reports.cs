@@ -92,7 +92,7 @@ namespace MELDADEX.APP.Manager
                 }
                 // A case-insensitive match on the file name stores that file's node key, which is
                 // its full path; if several files match, the last one found wins.
-                if (reportFileNode.Text.Equals("Item Movement History Report", StringComparison.OrdinalIgnoreCase))
+                if (reportFileNode.Text.Equals(ItemMoveHistoryReportTitle, StringComparison.OrdinalIgnoreCase))
                 {
                     itemMovementKey = reportFileNode.Key;
                 }
