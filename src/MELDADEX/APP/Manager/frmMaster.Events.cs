@@ -16,7 +16,6 @@ namespace MELDADEX.APP.Manager
 	using MELDADEX.APP.Admin.Core;
 	using MELDADEX.APP.BO;
 	using MELDADEX.APP.Common;
-	using MELDADEX.APP.Core;
 	using MELDADEX.APP.Core.Shared;
 	using MELDADEX.APP.Core.Shared.Contracts;
 	using MELDADEX.APP.Core.Shared.Models;
@@ -91,19 +90,13 @@ namespace MELDADEX.APP.Manager
 
         private bool HasCustomersToImport()
         {
-            bool result = false;
             // This opens its own short-lived connection. It expects the command to return at least
             // one table, and any rows mean customers are waiting.
             using (var conn = new SqlConnection((applicationManager.Context as IDatabaseContext).Database.ConnectionString))
             {
                 conn.Open();
-                if (commandApplication.GetImportCustomers(conn).Tables[0].Rows.Count > 0)
-                    result = true;
-                else
-                    result = false;
+                return commandApplication.GetImportCustomers(conn).Tables[0].Rows.Count > 0;
             }
-
-            return result;
         }
 
         private void ImportCustomerRecord()
@@ -267,7 +260,7 @@ namespace MELDADEX.APP.Manager
 					case "GLACC":
 						// The tool key is prefixed with module 100. For example, "UOM" becomes
 						// "100:M_UOM".
-						string cmd = $"{100}:M_{e.Tool.Key}";
+						string cmd = $"100:M_{e.Tool.Key}";
 						applicationManager.Execute(cmd);
 						break;
 
@@ -353,9 +346,7 @@ namespace MELDADEX.APP.Manager
 			}
 			catch (System.Exception ex)
 			{
-                int HResult;
-                HResult = ex.HResult;
-                if (HResult == -2146233088)
+                if (ex.HResult == -2146233088)
                 {
                     Dialog.HandleError(AppResource.MSG_UNABLE_TO_CONNECT_TO_CENTRAL_SERVICE);
                 }
@@ -480,7 +471,7 @@ namespace MELDADEX.APP.Manager
 			if (!File.Exists(reportTree.ActiveNode.Key))
 				return;
 
-			var cmd = $"{100}:R_QRP_{reportTree.ActiveNode.Text}";
+			var cmd = $"100:R_QRP_{reportTree.ActiveNode.Text}";
 			
 			// The argument packs the node text and file path, separated by "$_#_$". For example,
 			// text "Sales" and key "report.qrp" give the command "100:R_QRP_Sales" and the
@@ -490,7 +481,7 @@ namespace MELDADEX.APP.Manager
 
 		private void SyncTimeCard()
 		{
-            var cashierAccess = ((DesktopContext)applicationManager.Context).Access as ContextAccessManagerRms;
+            var cashierAccess = applicationManager.Context.Access as ContextAccessManagerRms;
             int migId = 0;
             DataSet ds = null;
 

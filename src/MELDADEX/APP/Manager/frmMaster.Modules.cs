@@ -197,8 +197,6 @@ namespace MELDADEX.APP.Manager
 
       BuildToolbars();
 
-      _group = null;
-
       explorerBar.ItemClick += OnExplorerItemClick;
 
       var _applications = menuBuilder.GetApplications();
@@ -215,11 +213,6 @@ namespace MELDADEX.APP.Manager
             continue;
 
           int? _addToExisting = _application.AddToExisting;
-
-          if (_addToExisting.HasValue)
-          {
-            _addToExisting = _application.AddToExisting;
-          }
 
           if (_addToExisting.HasValue && explorerBar.Groups.Exists(_addToExisting.Value.ToString()))
           {
@@ -285,8 +278,6 @@ namespace MELDADEX.APP.Manager
           {
             UltraTree _tree;
 
-            _addToExisting = _application.AddToExisting;
-
             if (!_addToExisting.HasValue)
             {
               _group.Settings.Style = GroupStyle.ControlContainer;
@@ -344,9 +335,7 @@ namespace MELDADEX.APP.Manager
 
       explorerBar.Groups["REP"].Visible = true;
 
-      var _comparer = new GroupComparer();
-
-      explorerBar.Groups.Sort(_comparer);
+      explorerBar.Groups.Sort(new GroupComparer());
 
       explorerBar.Groups[0].Selected = true;
     }
@@ -371,7 +360,7 @@ namespace MELDADEX.APP.Manager
       {
         if (e.Item == null) return;
 
-        using (var _cursor = new WaitCursor()) applicationManager.Execute(e.Item.Key, null, null);
+        using (new WaitCursor()) applicationManager.Execute(e.Item.Key, null, null);
       }
       catch (CancelException) { }
       catch (ValidationException _ex) { Dialog.HandleValidation(_ex.Message); }
@@ -499,15 +488,13 @@ namespace MELDADEX.APP.Manager
 
     private void OnQuickReportSelected(object sender, SelectEventArgs e)
     {
-      string _command = string.Empty;
-
       if (reportTree.ActiveNode == null)
         return;
 
       if (!File.Exists(reportTree.ActiveNode.Key))
         return;
 
-      _command = string.Format("{0}:R_QRP_{1}", 100, reportTree.ActiveNode.Text);
+      string _command = string.Format("{0}:R_QRP_{1}", 100, reportTree.ActiveNode.Text);
       applicationManager.Execute(_command, string.Format("{0}$_#_${1}", reportTree.ActiveNode.Text, reportTree.ActiveNode.Key), null);
     }
 

@@ -338,7 +338,7 @@ namespace MELDADEX.APP.Manager
             string FormKey;
             // Only the first newly selected node is used. No node (the selection was cleared), or a
             // disabled node, opens nothing.
-            Infragistics.Win.UltraWinTree.UltraTreeNode treeNode = e.NewSelections.Count > 0 ? (Infragistics.Win.UltraWinTree.UltraTreeNode)e.NewSelections[0] : null;
+            Infragistics.Win.UltraWinTree.UltraTreeNode treeNode = e.NewSelections.Count > 0 ? e.NewSelections[0] : null;
             if (treeNode == null)
                 return;
             else if (!treeNode.Enabled)
@@ -351,12 +351,11 @@ namespace MELDADEX.APP.Manager
             // change of selection, so a node left selected would not open its report a second
             // time.
             treeNode.ResetSelected();
-            treeNode = null;
         }
 
         private void OnAccountSelected(object sender, Infragistics.Win.UltraWinTree.SelectEventArgs e)
         {
-            Infragistics.Win.UltraWinTree.UltraTreeNode objRepNode = e.NewSelections.Count > 0 ? (Infragistics.Win.UltraWinTree.UltraTreeNode)e.NewSelections[0] : null;
+            Infragistics.Win.UltraWinTree.UltraTreeNode objRepNode = e.NewSelections.Count > 0 ? e.NewSelections[0] : null;
 
             // No node (the selection was cleared), or a disabled account node, opens nothing.
             if (objRepNode == null)
